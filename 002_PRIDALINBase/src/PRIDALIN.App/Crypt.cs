@@ -7,7 +7,7 @@ namespace PRIDALIN.App
 {
     public class Crypt
     {
-        private const string sKey = "REPLACE_WITH_BASE64_ENCODED_256_BIT_KEY";
+        private const string sKey = "1v8gOneWvqw7ve4Z/HQTfaRdljE4kXxlY9joUmjTNu4=";
 
         public static string Encrypt(string Text)
         {

@@ -147,7 +147,7 @@ namespace PRIDALIN.App.Base
             {
                 con.Close();
                 if (e is SqlException)  throw e;
-                log.Write(this.GetType().Name + " Executing query error. \n\t query:\t " + sQuery + "\n\t error:\t " + e.Message, Log.eCategory.error, log_destination);
+                log.Write(this.GetType().Name + " Executing query error. \n\t query:\t " + sQuery + "\n\t error:\t " + e.Message, Log.eCategory.Error, log_destination);
             }
         }
 
@@ -167,7 +167,7 @@ namespace PRIDALIN.App.Base
             }
             catch (Exception e)
             {
-                log.Write(this.GetType().Name + " Executing query error. \n\t query:\t " + sQuery + "\n\t error:\t " + e.Message, Log.eCategory.error, log_destination);
+                log.Write(this.GetType().Name + " Executing query error. \n\t query:\t " + sQuery + "\n\t error:\t " + e.Message, Log.eCategory.Error, log_destination);
                 iRetVal = null;
                 if (con.State == System.Data.ConnectionState.Open) con.Close();
             }
@@ -195,7 +195,7 @@ namespace PRIDALIN.App.Base
             catch (Exception e)
             {
                 LastException = e;
-                log.Write(this, e.Message, Log.eCategory.error, flags);
+                log.Write(this, e.Message, Log.eCategory.Error, flags);
                 if(con.State != System.Data.ConnectionState.Closed) con.Close();
                 sqlReader = null;
             }

@@ -439,7 +439,7 @@ namespace PRIDALIN.Messaging
 			if(accesMode!=QueueAccesMode.Send&&accesMode!=QueueAccesMode.SendAndReceive)
 				throw new Exception("Call Send() on Message Queue opened only for reading");
 			if( Protocol == eProtocol.ampq )
-				ch.BasicPublish (Name, "", false, false, property, body);
+				ch.BasicPublish (Name, "", false, property, body);
 			else
 				MSQueue.Send(body);
 		}

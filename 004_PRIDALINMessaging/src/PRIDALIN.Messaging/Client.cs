@@ -61,7 +61,7 @@ namespace PRIDALIN.Messaging
 		}
 		public void Send(string exchange, byte[] body)
 		{
-			ch.BasicPublish (exchange, "", false, false, property, body);
+			ch.BasicPublish (exchange, "", false, property, body);
 		}
 		public void Close()
 		{

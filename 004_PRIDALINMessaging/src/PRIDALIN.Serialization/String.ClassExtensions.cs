@@ -26,6 +26,7 @@ namespace PRIDALIN.Serialization
 
 		public static void Serialize( this String value, BinaryWriter bw )
 		{
+			bw.Write( GetSerializationTag() );
 			bw.Write( value );
 		}
 

@@ -210,7 +210,7 @@ namespace REGPLOADER
 
 
             string tmp = app.config.GetValue("global.MAC");
-            if (tmp != "") sMAC = tmp;
+            if (!string.IsNullOrEmpty(tmp)) sMAC = tmp;
            
 #pragma warning disable 168
             try

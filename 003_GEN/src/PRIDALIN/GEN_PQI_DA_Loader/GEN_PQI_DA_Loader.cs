@@ -15,7 +15,7 @@ namespace PRIDALIN.GEN_Library {
     /// <summary>
     /// GEN_PQI_DA_Loader for reading and changing the parameters of a TK400
     /// </summary>
-    public class GEN_PQI_DA_LOADER : FormMenu
+    public class GEN_PQI_DA_LOADER : GEN_MainForm
     {
 		public bool hasACL = false;
 

@@ -40,7 +40,7 @@ namespace PRIDALIN.GEN.Library
         public event AkceShowAbout OnShowAboutEvent;
         public event AkceHideAbout OnHideAboutEvent;
 
-        private App app;
+        private PRIDALIN.App.App app;
 
         public GEN_MainForm()
         {
@@ -48,7 +48,7 @@ namespace PRIDALIN.GEN.Library
             this.keyConfigPosition = "Main";
         }
 
-        public GEN_MainForm(App app) : base(app)
+        public GEN_MainForm(PRIDALIN.App.App app) : base(app)
         {
             this.InitializeComponent();
             this.app = app;
@@ -208,7 +208,7 @@ namespace PRIDALIN.GEN.Library
                 while (true)
                 {
                     lng = app.config.GetValue("languages.name" + n);
-                    if (lng == "") break;
+                    if (string.IsNullOrEmpty(lng)) break;
 
                     p = new ToolStripMenuItem(lng);
                     var hashtable = new Hashtable();

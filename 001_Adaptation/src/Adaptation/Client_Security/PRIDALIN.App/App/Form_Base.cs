@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
 using System.Globalization;
+using PRIDALIN.App.Language;
 
 namespace PRIDALIN.App
 {
@@ -114,7 +115,7 @@ namespace PRIDALIN.App
                 app.log.NameAplication = this.Text;
 
                 // - Form z configu
-                int iMaximaze = Convert.ToInt32("0" + app.config.GetValue("FormMaximized_" + keyPosition));
+                int iMaximaze = Convert.ToInt32("0" + app.config.GetValue("global.FormMaximized_" + keyPosition));
                 if (iMaximaze == 1)
                 {
                     WindowState = FormWindowState.Maximized;
@@ -124,17 +125,17 @@ namespace PRIDALIN.App
                 // - Pozice nastavene
                 if (StartPosition == FormStartPosition.Manual)
                 {
-                    this.Left = Convert.ToInt32("0" + app.config.GetValue("FormsPosition_" + keyPosition + "_Left"));
-                    this.Top = Convert.ToInt32("0" + app.config.GetValue("FormsPosition_" + keyPosition + "_Top"));
+                    this.Left = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Left"));
+                    this.Top = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Top"));
                 }
 
                 // - Velikost pokud je dovolena
                 if (FormBorderStyle == FormBorderStyle.Sizable || FormBorderStyle == FormBorderStyle.SizableToolWindow)
                 {
-                    int iWidth = Convert.ToInt32("0" + app.config.GetValue("FormsPosition_" + keyPosition + "_Width"));
+                    int iWidth = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Width"));
                     if (iWidth != 0) this.Width = iWidth;
 
-                    int iHeight = Convert.ToInt32("0" + app.config.GetValue("FormsPosition_" + keyPosition + "_Height"));
+                    int iHeight = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Height"));
                     if (iHeight != 0) this.Height = iHeight;
                 }
 
