@@ -10,6 +10,7 @@ using Xunit;
 namespace REGPLoader.Tests
 {
     // J13-J16, J19, J24: knihovni logika bez okna a bez hostitele
+    [Collection("gui")]
     public class LibraryTests
     {
         static string TempFile(string ext)

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace REGPLoader.Tests
+{
+    // testy s okny bezi postupne (jedna kolekce), kazdy ve svem STA vlakne
+    [CollectionDefinition("gui", DisableParallelization = true)]
+    public class GuiCollection { }
+
+    static class Gui
+    {
+        public static void Run(Action action)
+        {
+            Exception error = null;
+            Thread t = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (error != null) throw new Exception(error.Message, error);
+        }
+
+        public static void Pump(int ms)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(5); }
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static T Get<T>(object o, string name) { return (T)FindField(o.GetType(), name).GetValue(o); }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (m != null) return m.Invoke(o, args);
+            }
+            throw new MissingMethodException(name);
+        }
+
+        // Validating tak, jak ho vyvola zmena fokusu
+        public static bool Validate(Control c)
+        {
+            CancelEventArgs e = new CancelEventArgs();
+            typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
+            return !e.Cancel;
+        }
+    }
+
+    /// <summary>Odpovida na modalni okna (MessageBox a dalsi dialogy) a zapisuje jejich texty</summary>
+    class Dialogs : IDisposable
+    {
+        public List<string> Texts = new List<string>();
+        public Queue<DialogResult> Answers = new Queue<DialogResult>();
+        public Action<Form> OnForm;
+        public Exception Error;
+        public Form Main;
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+
+        public Dialogs()
+        {
+            timer.Interval = 50;
+            timer.Tick += Tick;
+            timer.Start();
+        }
+
+        void Tick(object sender, EventArgs e)
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                if (!f.Visible || !f.Modal || f == Main) continue;
+                if (f.GetType().Name == "MessageBoxForm")
+                {
+                    Texts.Add(Gui.Get<string>(f, "msgbox_text"));
+                    f.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : DialogResult.OK;
+                }
+                else if (OnForm != null)
+                {
+                    try { OnForm(f); }
+                    catch (Exception ex) { if (Error == null) Error = ex; }
+                    f.Close();
+                }
+            }
+        }
+
+        public void Dispose() { timer.Stop(); timer.Dispose(); }
+    }
+}
