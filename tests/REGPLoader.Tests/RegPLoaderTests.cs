@@ -40,7 +40,7 @@ namespace REGPLoader.Tests
                         try { script(frm, dialogs); }
                         catch (Exception ex) { error = ex; }
                         error = error ?? dialogs.Error;
-                        frm.AutoValidate = AutoValidate.Disable;
+                        frm.FormClosing += (fs, fe) => fe.Cancel = false;
                         if (!frm.IsDisposed && frm.Visible) frm.Close();
                     };
                     start.Start();
