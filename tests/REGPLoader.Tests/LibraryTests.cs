@@ -202,17 +202,6 @@ namespace REGPLoader.Tests
             Assert.Equal("bold, items_count=2, 1=b, 2=c", s.ToString());
         }
 
-        class Point2 : ISerialization
-        {
-            public static ushort GetSerializationTag() { return 77; }
-            public ushort SerializationTag { get { return 77; } }
-            public int X;
-            public void Serialize(BinaryWriter w) { w.Write(SerializationTag); w.Write(X); }
-            public byte[] Serialize() { MemoryStream ms = new MemoryStream(); Serialize(new BinaryWriter(ms)); return ms.ToArray(); }
-            public static object Deserialize(byte[] data) { return Deserialize(new BinaryReader(new MemoryStream(data))); }
-            public static object Deserialize(BinaryReader br) { br.ReadUInt16(); return new Point2 { X = br.ReadInt32() }; }
-        }
-
         [Fact]
         public void SerializatorStringAndRegisteredTypes()
         {
@@ -231,5 +220,17 @@ namespace REGPLoader.Tests
             Assert.Equal(42, ((Point2)s.Deserialize(s.Serialize(p))).X);
             Assert.Null(s.Deserialize(new byte[] { 99, 0 }));
         }
+    }
+
+    // serializovatelny typ pro testy
+    class Point2 : ISerialization
+    {
+        public static ushort GetSerializationTag() { return 77; }
+        public ushort SerializationTag { get { return 77; } }
+        public int X;
+        public void Serialize(BinaryWriter w) { w.Write(SerializationTag); w.Write(X); }
+        public byte[] Serialize() { MemoryStream ms = new MemoryStream(); Serialize(new BinaryWriter(ms)); return ms.ToArray(); }
+        public static object Deserialize(byte[] data) { return Deserialize(new BinaryReader(new MemoryStream(data))); }
+        public static object Deserialize(BinaryReader br) { br.ReadUInt16(); return new Point2 { X = br.ReadInt32() }; }
     }
 }

@@ -195,10 +195,11 @@ namespace PRIDALIN.Messaging
 					// MSQUEUE
 					else
 					{
-						System.Messaging.MessageQueue.EnableConnectionCache = false;
-						MSQueue.ReceiveCompleted += new System.Messaging.ReceiveCompletedEventHandler(MessageEventHandler);
+						try { System.Messaging.MessageQueue.EnableConnectionCache = false; }
+						catch( NotImplementedException ) { } // Mono System.Messaging nema
 						Receiving = true;
-						IAsyncResult result = MSQueue.BeginReceive(new TimeSpan(0,0,1));
+						// prijem ve vlakne: Mono System.Messaging udalost ReceiveCompleted nevyvola a po timeoutu BeginReceive skonci bez callbacku
+						new System.Threading.Thread(MessageEventHandler) { IsBackground = true }.Start();
 					}
 				}
 			}
@@ -524,13 +525,15 @@ namespace PRIDALIN.Messaging
                 }
 
 		// pomocna funkce trida MSQueue - ASYNC PRIJEM
-                private void MessageEventHandler(object sender, System.Messaging.ReceiveCompletedEventArgs e)
+                private void MessageEventHandler()
                 {
+                    while( Receiving )
+                    {
                         bool receive = false;
                         System.Messaging.Message message = null;
                         try
                         {
-                                message = MSQueue.EndReceive(e.AsyncResult);
+                                message = MSQueue.Receive(new TimeSpan(0,0,1));
                                 receive = true;
                         }
                         catch(System.Messaging.MessageQueueException)
@@ -540,21 +543,9 @@ namespace PRIDALIN.Messaging
                         {
                         }
 
-                        IAsyncResult result;
                         if( receive && MessageReceived != null )
                                 MessageReceived(this, Name, 0, false, "", "", ReadBinaryBody(message));
-
-                        lock( lockReceiving )
-                        {
-                                if( Receiving )
-                                {
-                                        result = MSQueue.BeginReceive(new TimeSpan(0,0,1));
-                                }
-                                else
-                                {
-                                        MSQueue.ReceiveCompleted -= new System.Messaging.ReceiveCompletedEventHandler(MessageEventHandler);
-                                }
-                        }
+                    }
                 }
 
 		// uvolneni Frony
