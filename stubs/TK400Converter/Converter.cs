@@ -142,6 +142,24 @@ namespace TK400Converter
             return end;
         }
 
+        /// <summary>HEX s novymi IP parametry (adresa 0x004B): ident, IP, maska, brana, port, CRC</summary>
+        void TakeIpParameters(string text)
+        {
+            string[] lines = text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            if (lines.Length == 0 || lines[0].ToUpper() != ":02000004004BAF") return;
+            byte[] d = lines.Where(l => l.Substring(7, 2) == "00")
+                .SelectMany(l => Enumerable.Range(0, Convert.ToByte(l.Substring(1, 2), 16)).Select(i => Convert.ToByte(l.Substring(9 + 2 * i, 2), 16))).ToArray();
+            if (d.Length != 35 || Encoding.ASCII.GetString(d, 0, 19) != "NBOOT IP PARAMETERS" || !CrcOk(d, 0, 35)) return;
+            lock (this)
+            {
+                Array.Copy(d, 19, IpData, 0, 14);
+                Array.Copy(d, 19, Block, Block.Length - 24, 12);
+                Array.Copy(d, 31, Block, Block.Length - 12, 2);
+                SetCrc(Block);
+            }
+            Console.WriteLine("new IP parameters stored: IP " + string.Join(".", IpData.Take(4)) + ", port " + (IpData[12] * 256 + IpData[13]));
+        }
+
         public void RunTcp()
         {
             TcpListener listener = new TcpListener(IPAddress.Any, TcpPort);
@@ -175,6 +193,7 @@ namespace TK400Converter
                 else if (started && text.EndsWith("TK400 complet"))
                 {
                     bool ok = HexOk(text.Substring(0, text.Length - 13));
+                    if (ok) TakeIpParameters(text);
                     s.Write(Encoding.ASCII.GetBytes(ok ? "TK400 success" : "TK400 failure"), 0, 13);
                     Console.WriteLine("download " + (ok ? "success" : "failure"));
                     return;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,7 @@ namespace REGPLoader.Tests
     class ConverterProcess : IDisposable
     {
         public const string Mac = "00-60-35-01-02-03";
+        public List<string> Output = new List<string>();
         Process p;
 
         public ConverterProcess(string args = "")
@@ -22,7 +24,9 @@ namespace REGPLoader.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             });
-            p.StandardOutput.ReadLine(); // nastartovano
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
+            p.BeginOutputReadLine();
+            for (int i = 0; i < 100 && Output.Count == 0; i++) System.Threading.Thread.Sleep(50); // nastartovano
         }
 
         public void Dispose() { p.Kill(); p.WaitForExit(); }

@@ -70,6 +70,7 @@ namespace REGPLoader.Tests
         public Action<Form> OnForm;
         public Exception Error;
         public Form Main;
+        bool inForm;
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 
         public Dialogs()
@@ -89,11 +90,13 @@ namespace REGPLoader.Tests
                     Texts.Add(Gui.Get<string>(f, "msgbox_text"));
                     f.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : DialogResult.OK;
                 }
-                else if (OnForm != null)
+                else if (OnForm != null && !inForm)
                 {
+                    inForm = true;
                     try { OnForm(f); }
                     catch (Exception ex) { if (Error == null) Error = ex; }
-                    f.Close();
+                    inForm = false;
+                    if (f.DialogResult == DialogResult.None) f.Close();
                 }
             }
         }

@@ -232,6 +232,7 @@ namespace PRIDALIN.GEN_Library
         }
         //***********************************************************
         private void btnSelectFile_Click(System.Object sender, System.EventArgs e) {
+            if (openFileDialog1.ShowDialog() == DialogResult.OK) { txtSelectedFile.Text = openFileDialog1.FileName; }
         }
         //***********************************************************
         private void GEN_SerialLoader_Load(System.Object sender, System.EventArgs e) {
@@ -328,7 +329,7 @@ namespace PRIDALIN.GEN_Library
                     if (boFirstLine) {
                         // initialize serial port
                         Port = new SerialPort(cboPorts.Text, 19200, Parity.None, 8, StopBits.One);
-                        Port.ReceivedBytesThreshold = 1;
+                        try { Port.ReceivedBytesThreshold = 1; } catch (NotImplementedException) { } // Mono SerialPort nema
                         // reset card
                         StatusLabel.Text = "card reset";
                         if (!ResetTK400Card())

@@ -483,6 +483,7 @@ namespace PRIDALIN.GEN_Library
 
     private void btnSelectFile_Click(object sender, EventArgs e)
     {
+        if (openFileDialog1.ShowDialog() == DialogResult.OK) txtSelectedFile.Text = openFileDialog1.FileName;
     }
 
     private void btnNewParameters_Click(object sender, EventArgs e)
