@@ -70,7 +70,7 @@ namespace REGPLoader.Tests
         public Action<Form> OnForm;
         public Exception Error;
         public Form Main;
-        bool inForm;
+        HashSet<Form> handled = new HashSet<Form>();
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 
         public Dialogs()
@@ -90,13 +90,16 @@ namespace REGPLoader.Tests
                     Texts.Add(Gui.Get<string>(f, "msgbox_text"));
                     f.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : DialogResult.OK;
                 }
-                else if (OnForm != null && !inForm)
+                else if (OnForm != null && !handled.Contains(f))
                 {
-                    inForm = true;
-                    try { OnForm(f); }
-                    catch (Exception ex) { if (Error == null) Error = ex; }
-                    inForm = false;
-                    if (f.DialogResult == DialogResult.None) f.Close();
+                    // mimo Tick: Mono nevola Tick tehoz casovace znovu, dokud bezi (modalni okna uvnitr)
+                    handled.Add(f);
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        try { OnForm(f); }
+                        catch (Exception ex) { if (Error == null) Error = ex; }
+                        if (!f.IsDisposed && f.DialogResult == DialogResult.None) f.Close();
+                    }));
                 }
             }
         }

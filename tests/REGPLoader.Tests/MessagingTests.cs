@@ -79,7 +79,7 @@ namespace REGPLoader.Tests
             Assert.DoesNotContain(SQueue.GetQueuesInfo("localhost"), i => i.Name == name);
         }
 
-        static void ReceiveStartStop(string uri)
+        static void ReceiveStartStop(string uri, bool sendAfterStop)
         {
             SQueue.Create(uri);
             List<string> got = new List<string>();
@@ -92,6 +92,13 @@ namespace REGPLoader.Tests
                 WaitFor(() => got.Count == 3);
                 Assert.Equal(new[] { "m0", "m1", "m2" }, got);
                 q.ReceiveStop();
+                if (sendAfterStop)
+                {
+                    q.Send(B("after stop"));
+                    Thread.Sleep(500);
+                    Assert.Equal(3, got.Count);
+                    Assert.Equal("after stop", S(q.Receive()));
+                }
             }
             finally
             {
@@ -103,20 +110,7 @@ namespace REGPLoader.Tests
         [Fact]
         public void AmqpReceiveStartAndStop()
         {
-            string uri = Amqp(NewName());
-            ReceiveStartStop(uri);
-            SQueue.Create(uri);
-            SQueue q = new SQueue(uri, QueueAccesMode.SendAndReceive);
-            List<string> got = new List<string>();
-            q.MessageReceived += (sender, tag, dtag, redelivered, exchange, key, body) => got.Add(S(body));
-            q.ReceiveStart();
-            q.ReceiveStop();
-            q.Send(B("after stop"));
-            Thread.Sleep(500);
-            Assert.Empty(got);
-            Assert.Equal("after stop", S(q.Receive()));
-            q.Dispose();
-            SQueue.Delete(uri);
+            ReceiveStartStop(Amqp(NewName()), true);
         }
 
         [Fact]
@@ -142,7 +136,7 @@ namespace REGPLoader.Tests
                 q.Dispose();
             }
             Assert.Equal(-1, SQueue.Delete(uri));
-            ReceiveStartStop("msmq://localhost/?" + NewName());
+            ReceiveStartStop("msmq://localhost/?" + NewName(), false);
         }
 
         [Fact]
