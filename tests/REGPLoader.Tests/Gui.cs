@@ -7,6 +7,9 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
+// testy sdileji proces, pracovni adresar, porty stand-inu a X displej: bezi postupne
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace REGPLoader.Tests
 {
     // testy s okny bezi postupne (jedna kolekce), kazdy ve svem STA vlakne
@@ -15,13 +18,24 @@ namespace REGPLoader.Tests
 
     static class Gui
     {
+        // jedno STA vlakno pro vsechna okna: Mono WinForms casovace ukoncenych vlaken zatezuji CPU
+        static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+        static Thread ui;
+
         public static void Run(Action action)
         {
+            lock (work)
+                if (ui == null)
+                {
+                    ui = new Thread(() => { foreach (Action a in work.GetConsumingEnumerable()) a(); });
+                    ui.IsBackground = true;
+                    ui.SetApartmentState(ApartmentState.STA);
+                    ui.Start();
+                }
             Exception error = null;
-            Thread t = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
+            ManualResetEvent done = new ManualResetEvent(false);
+            work.Add(() => { try { action(); } catch (Exception e) { error = e; } done.Set(); });
+            done.WaitOne();
             if (error != null) throw new Exception(error.Message, error);
         }
 

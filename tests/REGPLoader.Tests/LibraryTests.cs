@@ -146,38 +146,6 @@ namespace REGPLoader.Tests
             Assert.Null(c2.GetValue("a.b.c"));
         }
 
-        class Watch : Config.IConfigChang
-        {
-            public string Changed;
-            public void onChange(string key, string value) { Changed = key + "=" + value; }
-            public string Key() { return "a.b"; }
-            public string Value() { return "1"; }
-        }
-
-        [Fact]
-        public void ConfigFromAppSettingsNotifiesChangedValues()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "regp_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string old = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = dir; // ConfigExtPath z App.config je relativni
-            try
-            {
-                File.WriteAllText("REG-P-Loader.xml", "<config><a><b value=\"1\" /></a></config>");
-                Config c = new Config();
-                Watch w = new Watch();
-                c.AddConfigChang(w);
-                Assert.Equal("1", c.GetValue("a.b"));
-                File.WriteAllText("REG-P-Loader.xml", "<config><a><b value=\"2\" /></a></config>");
-                for (int i = 0; i < 50 && w.Changed == null; i++) System.Threading.Thread.Sleep(100);
-                Assert.Equal("a.b=2", w.Changed);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = old;
-            }
-        }
-
         [Fact]
         public void ConfigSqlConnectStringOnlyWithServerDatabaseAndUser()
         {

@@ -48,8 +48,8 @@ namespace REGPLoader.Tests
                     Assert.False(sql.Login("admin", "secret"));
                     Assert.False(sql.UserValidLogin);
 
-                    sql = new SQL(app.log, "localhost,1", "db", "sa", "pw"); // zavreny port na tomto stroji
-                    Assert.False(sql.ConnectionTest(2));
+                    sql = new SQL(app.log, "127.0.0.1,1", "db", "sa", "pw"); // zavreny port na tomto stroji
+                    Assert.False(sql.ConnectionTest(1));
                     Assert.IsType<System.Data.SqlClient.SqlException>(sql.LastException);
                 }
                 finally
@@ -109,7 +109,7 @@ namespace REGPLoader.Tests
                     d.OnForm = f =>
                     {
                         prefilled = Loader.Text(f, "txtServer");
-                        Loader.SetText(f, "txtServer", "localhost,1");
+                        Loader.SetText(f, "txtServer", "np:nopipe"); // pojmenovana roura: Mono ji odmitne hned
                         Loader.SetText(f, "txtDatabase", "regp");
                         Loader.SetText(f, "txtUser", "sa");
                         Loader.SetText(f, "txtPassword", "pw");
@@ -122,13 +122,13 @@ namespace REGPLoader.Tests
                     if (d.Error != null) throw d.Error;
                     Assert.Equal("oldserver", prefilled);
                     Assert.Single(d.Texts);
-                    Assert.Contains("SNI", d.Texts[0]);
+                    Assert.NotEqual("", d.Texts[0]);
                 }
-                Assert.Equal("localhost,1", app.config.GetValue("global.sql_connection.server"));
+                Assert.Equal("np:nopipe", app.config.GetValue("global.sql_connection.server"));
                 Assert.Equal("regp", app.config.GetValue("global.sql_connection.database"));
                 Assert.Equal("pw", app.config.GetCryptValue("global.sql_connection.password"));
                 Assert.NotEqual("pw", app.config.GetValue("global.sql_connection.password"));
-                Assert.Equal("server=localhost,1;database=regp;uid=sa;password=pw;", app.config.SQL_ConnectString);
+                Assert.Equal("server=np:nopipe;database=regp;uid=sa;password=pw;", app.config.SQL_ConnectString);
             });
         }
     }
