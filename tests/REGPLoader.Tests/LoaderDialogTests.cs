@@ -119,7 +119,7 @@ namespace REGPLoader.Tests
                     Assert.Equal("2", Loader.Text(f, "txtTK400IP_LSB"));
                     Loader.SetText(f, "txtSelectedFile", HexFile(TwoBanks));
                     Gui.Get<Button>(f, "btnTransferFile").PerformClick();
-                    Assert.Equal(f.GetType().GetMethod("GetString").Invoke(f, new object[] { "MsgSuccess" }), d.Texts.Last());
+                    Assert.Equal(((PRIDALIN_Form)f).GetString("MsgSuccess"), d.Texts.Last());
                     Assert.Equal("ready", Gui.Get<ToolStripStatusLabel>(f, "StatusLabel").Text);
 
                     // vadny kontrolni soucet: prevodnik odpovi failure
@@ -135,7 +135,7 @@ namespace REGPLoader.Tests
                     Loader.SetText(f, "txtTK400NewIP_LSB", "5");
                     Loader.SetText(f, "txtTK400NewPort", "1024");
                     Gui.Get<Button>(f, "btnNewParameters").PerformClick();
-                    Assert.Equal(f.GetType().GetMethod("GetString").Invoke(f, new object[] { "MsgSuccess" }), d.Texts.Last());
+                    Assert.Equal(((PRIDALIN_Form)f).GetString("MsgSuccess"), d.Texts.Last());
                     lock (converter.Output)
                         Assert.Contains("new IP parameters stored: IP 127.0.0.5, port 1024", converter.Output);
                 });
