@@ -44,6 +44,8 @@ namespace REGPLoader.Tests
         static void Show(Func<App, Form> create, Action<Form, Dialogs> script)
         {
             string dir = Loader.NewDir();
+            // bez obrazku v adresari: vlakno nahledu Mono FileDialog se pri Open zablokuje s UI vlaknem
+            File.Delete(Path.Combine(dir, "TD_LOGO.tif"));
             Gui.Run(() =>
             {
                 Environment.CurrentDirectory = dir;

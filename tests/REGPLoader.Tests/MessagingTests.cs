@@ -188,7 +188,11 @@ namespace REGPLoader.Tests
         public void ConsoleProgramSendsAndReceivesTenMessages()
         {
             SQueue.Create("msmq://localhost/?test");
-            new SQueue("msmq://localhost/?test", QueueAccesMode.Receive).Purge();
+            // zbytky drivejsich behu pryc; na cistem serveru frontu zalozi teprve odeslani
+            SQueue old = new SQueue("msmq://localhost/?test", QueueAccesMode.SendAndReceive);
+            old.Send(B("old"));
+            old.Purge();
+            old.Dispose();
             Process p = Process.Start(new ProcessStartInfo("mono", "--assembly-loader=strict TestsPRIDALIN.Messaging.exe")
             {
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
