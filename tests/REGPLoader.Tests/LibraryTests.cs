@@ -52,6 +52,20 @@ namespace REGPLoader.Tests
             u.SaveParameter("s", "d", (uint)0x9ABCDEF0, false, true);
             u.SaveParameter("s", "a", new byte[] { 7, 8 }, false, true);
             Assert.Equal(new byte[] { 1, 0x12, 0x34, 0x56, 0x78, 0x9A, 0xBC, 0xDE, 0xF0, 7, 8 }, u.bDataArray.Take(u.wCRCIndex).ToArray());
+
+            // Int32 mimo 0..65535: dolnich 16 bitu, bez chyby a bez vypadku z bloku
+            Utility g = new Utility(null);
+            Gui.Run(() =>
+            {
+                using (Dialogs d = new Dialogs())
+                {
+                    g.InitCRC();
+                    g.SaveParameter("s", "n", -2, false, true);
+                    g.SaveParameter("s", "m", 70000, false, true);
+                    Assert.Empty(d.Texts);
+                }
+            });
+            Assert.Equal(new byte[] { 0xFF, 0xFE, 0x11, 0x70 }, g.bDataArray.Take(g.wCRCIndex).ToArray());
         }
 
         [Fact]
@@ -113,6 +127,11 @@ namespace REGPLoader.Tests
             g.SaveHexFile(0x0012, file2);
             Assert.Equal(File.ReadAllText(file), File.ReadAllText(file2));
             Assert.Equal(u.GetCRC(), g.GetCRC());
+
+            // prazdny blok: jen adresa a konec souboru
+            g.InitCRC();
+            g.SaveHexFile(0x0012, file2);
+            Assert.Equal(":020000040012E8\r\n:00000001FF\r\n", File.ReadAllText(file2));
         }
 
         [Fact]
@@ -142,8 +161,21 @@ namespace REGPLoader.Tests
             Assert.Equal("pwd", c2.GetCryptValue("a.secret"));
             Assert.Null(c2.GetKeys("x.y"));
 
+            Assert.Null(c2.GetValue("a.b.x.c")); // chybi prostredni cast klice: ne uzel a.b.c
+            Assert.Equal(Log.eDestination.all, c2.LogDestination("Modul")); // bez ulozene hodnoty plati 255
+            Assert.Equal("255", c2.GetValue("global.log.module_destination.Modul"));
+
             c2.DelKey("a.b");
             Assert.Null(c2.GetValue("a.b.c"));
+
+            // soubor s XML deklaraci a komentarem pred korenem
+            File.WriteAllText(xml, "<?xml version=\"1.0\"?>\n<!-- nastaveni -->\n<config><a><b value=\"3\"/></a></config>");
+            Config c3 = new Config();
+            c3.LoadExtConfFile(xml);
+            Assert.Equal("3", c3.GetValue("a.b"));
+            c3.SetValue("a.n", "4");
+            Assert.Equal("4", c3.GetValue("a.n"));
+            Assert.Contains("value=\"4\"", File.ReadAllText(xml));
         }
 
         [Fact]
@@ -211,6 +243,7 @@ namespace REGPLoader.Tests
             Assert.Equal("Zprava ěš", s.Deserialize(data));
             Assert.Equal("Zprava ěš", StringExtensions.Deserialize(new BinaryReader(new MemoryStream(data))));
             Assert.True(s.CanProcess(typeof(string)));
+            Assert.Equal(data, s.Serialize("Zprava ěš"));
 
             Point2 p = new Point2 { X = 42 };
             Assert.False(s.CanProcess(p));

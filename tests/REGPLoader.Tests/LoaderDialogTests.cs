@@ -84,7 +84,14 @@ namespace REGPLoader.Tests
                     f.btnSelectFile.PerformClick();
                     Assert.Equal(file, f.txtSelectedFile.Text);
 
+                    // druhy klik behem prenosu (DoEvents ve Wait): tlacitko vypnute, druhy prenos nezacne
+                    bool enabledWhileBusy = true;
+                    System.Windows.Forms.Timer again = new System.Windows.Forms.Timer { Interval = 500 };
+                    again.Tick += (s, e) => { again.Stop(); enabledWhileBusy = f.btnTransferFile.Enabled; f.btnTransferFile.PerformClick(); };
+                    again.Start();
                     f.btnTransferFile.PerformClick();
+                    Assert.False(enabledWhileBusy);
+                    Assert.True(f.btnTransferFile.Enabled);
                     Assert.Equal(new[] { f.GetString("MsgSuccess") }, d.Texts);
                     Assert.Equal("done", f.ActionLabel.Text);
                     Thread.Sleep(300);
@@ -131,13 +138,24 @@ namespace REGPLoader.Tests
                     Assert.Empty(d.Texts);
                     Assert.Equal("Unexpected response", Gui.Get<ToolStripStatusLabel>(f, "StatusLabel").Text);
 
-                    // rozsirene volby: nove IP parametry jako HEX soubor
+                    // rozsirene volby: nove IP parametry jako HEX soubor; posluchaci je dostanou az po uspesnem prenosu
+                    GEN_EthernetLoader loader = (GEN_EthernetLoader)f;
+                    int notified = 0;
+                    loader.OnNewIPParameters += () => notified++;
                     Gui.Get<CheckBox>(f, "checkAdvancedOptions").Checked = true;
                     Assert.True(Gui.Get<GroupBox>(f, "groupNewParameters").Visible);
+                    Loader.SetText(f, "txtTK400NewIP_LSB", "300");
+                    Gui.Get<Button>(f, "btnNewParameters").PerformClick();
+                    Assert.StartsWith("Internal error", d.Texts.Last());
+                    Assert.Equal(0, notified);
+                    Assert.Equal("127.0.0.2", loader.ConverterIP_PROPERTY);
                     Loader.SetText(f, "txtTK400NewIP_LSB", "5");
+                    Loader.SetText(f, "txtTK400NewSubnetMask_2", "255");
                     Loader.SetText(f, "txtTK400NewPort", "1024");
                     Gui.Get<Button>(f, "btnNewParameters").PerformClick();
                     Assert.Equal(((PRIDALIN_Form)f).GetString("MsgSuccess"), d.Texts.Last());
+                    Assert.Equal(1, notified);
+                    Assert.Equal(new[] { "127.0.0.5", "255.255.0.0", "1024" }, new[] { loader.ConverterIP_PROPERTY, loader.SubnetMask_PROPERTY, loader.ConverterPort_PROPERTY.ToString() });
                     lock (converter.Output)
                         Assert.Contains("new IP parameters stored: IP 127.0.0.5, port 1024", converter.Output);
                 });

@@ -137,6 +137,30 @@ namespace REGPLoader.Tests
             }
             Assert.Equal(-1, SQueue.Delete(uri));
             ReceiveStartStop("msmq://localhost/?" + NewName(), false);
+
+            // prijem bezi: telo, ktere neni pole bajtu, proces neukonci; Dispose bez ReceiveStop prijem zastavi
+            string name = NewName();
+            uri = "msmq://localhost/?" + name;
+            SQueue.Create(uri);
+            List<string> got = new List<string>();
+            SQueue r = new SQueue(uri, QueueAccesMode.Receive);
+            r.MessageReceived += (sender, tag, dtag, redelivered, exchange, key, body) => { lock (got) got.Add(S(body)); };
+            r.ReceiveStart();
+            System.Messaging.MessageQueue text = new System.Messaging.MessageQueue(@".\private$\" + name);
+            text.Formatter = new System.Messaging.BinaryMessageFormatter();
+            text.Send("text");
+            SQueue s = new SQueue(uri, QueueAccesMode.SendAndReceive);
+            s.Send(B("bytes"));
+            WaitFor(() => got.Count == 1);
+            Assert.Equal(new[] { "bytes" }, got);
+            r.Dispose();
+            Thread.Sleep(1500);
+            s.Send(B("after dispose"));
+            Thread.Sleep(1500);
+            Assert.Single(got);
+            Assert.Equal("after dispose", S(s.Receive()));
+            s.Dispose();
+            SQueue.Delete(uri);
         }
 
         [Fact]

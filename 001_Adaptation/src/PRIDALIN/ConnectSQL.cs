@@ -136,7 +136,7 @@ namespace PRIDALIN.App
     app.config.SQL_Server = txtServer.Text.Trim();
     app.config.SQL_Database = txtDatabase.Text.Trim();
     app.config.SQL_User = txtUser.Text.Trim();
-    app.config.SQL_Password = txtPassword.Text.Trim();
+    app.config.SQL_Password = txtPassword.Text;
     app.sql = new Base.SQL(app.config, app.log);
     connectOK = app.sql.ConnectionTest();
     if (!connectOK)

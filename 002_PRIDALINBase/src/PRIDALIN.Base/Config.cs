@@ -26,6 +26,7 @@ namespace PRIDALIN.App.Base
         string extPath = "";
         public string rootElement = "config";
         private ArrayList configChange = new ArrayList();
+        private FileSystemWatcher watcher = null;
 
         
 
@@ -84,7 +85,7 @@ namespace PRIDALIN.App.Base
             extPath = GetPathFilename(fileName);
             xml = new XmlDocument();
             xml.Load(extPath);
-            xmlRoot = xml.FirstChild;
+            xmlRoot = xml.DocumentElement;
         }
 
         // new xml file
@@ -127,6 +128,7 @@ namespace PRIDALIN.App.Base
 
         public void Dispose()
         {
+            if (watcher != null) watcher.Dispose();
             xml = null;
             xmlRoot = null;
             config = null;
@@ -139,9 +141,9 @@ namespace PRIDALIN.App.Base
             {
                 xml = new XmlDocument();
                 xml.Load(extPath);
-                if (xml.FirstChild.Name.ToUpper() == rootElement.ToUpper())
+                if (xml.DocumentElement.Name.ToUpper() == rootElement.ToUpper())
                 {
-                    xmlRoot = xml.FirstChild;
+                    xmlRoot = xml.DocumentElement;
                 }
             }
             catch (Exception e)
@@ -161,7 +163,7 @@ namespace PRIDALIN.App.Base
 
                 path_parts[path_parts.Length - 1] = "";
 
-                System.IO.FileSystemWatcher watcher = new System.IO.FileSystemWatcher();
+                watcher = new System.IO.FileSystemWatcher();
                 watcher.Path = string.Join(Path.DirectorySeparatorChar.ToString(), path_parts);
 
                 watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.LastAccess;
@@ -321,6 +323,7 @@ namespace PRIDALIN.App.Base
                     }
                 }
                 if(keys.Length > 0) keys = keys.Substring(1); // delete first '|'
+                else return new string[0];
                 return keys.Split('|');
             }
             catch
@@ -486,6 +489,7 @@ namespace PRIDALIN.App.Base
                             break;
                         }
                     }
+                    if (!success) break;
                 }
 
                 return (success ? root : null);
@@ -899,8 +903,8 @@ namespace PRIDALIN.App.Base
                 int flags_enum_int = 0; 
                 String key = "global.log.module_destination." + module_name.Trim(); 
                 String value = GetValue(key);
-                if (value == null) SetValue(key, 255.ToString()); 
-                else if (!int.TryParse(value, out flags_enum_int)) SetValue(key, 255.ToString());
+                if (value == null) SetValue(key, (flags_enum_int = 255).ToString()); 
+                else if (!int.TryParse(value, out flags_enum_int)) SetValue(key, (flags_enum_int = 255).ToString());
 
                 flags = (Log.eDestination)flags_enum_int;
             }

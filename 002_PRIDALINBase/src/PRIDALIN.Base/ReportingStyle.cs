@@ -115,7 +115,7 @@ namespace PRIDALIN.App
 
             // загрузка всех стилей
             data = app.sql.GetData("execute ReportingGetStyles");
-            if (data.HasRows)
+            if (data != null && data.HasRows)
             {
                 int i_style_name = data.GetOrdinal("style_name");
                 int i_item_type = data.GetOrdinal("item_type");
@@ -127,6 +127,7 @@ namespace PRIDALIN.App
                     this[_style_name].SetItem(new ReportingStyleItem((e_reporting_style_types)data.GetByte(i_item_type), data.GetString(i_item_value)));
                 }
             }
+            if (data != null) data.Close();
         }
     }
 }

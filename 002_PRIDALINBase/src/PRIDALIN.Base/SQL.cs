@@ -159,7 +159,7 @@ namespace PRIDALIN.App.Base
             try
             {
                 if (con == null) con = new SqlConnection(sql_connect_string);
-                con.Open();
+                if (con.State == System.Data.ConnectionState.Closed) con.Open();
                 cmd = new SqlCommand(sQuery, con);
                 cmd.CommandTimeout = CommandTimeout;
                 iRetVal = cmd.ExecuteScalar();
@@ -214,10 +214,10 @@ namespace PRIDALIN.App.Base
                 {
                     try
                     {
-                        con = new SqlConnection(sql_connect_string);
-                        SqlConnection.ClearPool(con);
-                        if (con.State == System.Data.ConnectionState.Closed) con.Open();
-                        con.Close();
+                        SqlConnection test_con = new SqlConnection(sql_connect_string);
+                        SqlConnection.ClearPool(test_con);
+                        if (test_con.State == System.Data.ConnectionState.Closed) test_con.Open();
+                        test_con.Close();
                         connect_success = true;
                     }
                     catch { }
@@ -294,7 +294,7 @@ namespace PRIDALIN.App.Base
             if (ConnectionTest())
             {
                 SqlDataReader Reader = GetData("GetUserLogin '" + (name == null ? "" : name.Replace("'", "''")) + "'");
-                if (Reader.Read())
+                if (Reader != null && Reader.Read())
                 {
                     string Passwd = Reader.GetString(Reader.GetOrdinal("password"));
                     this.password = password;
@@ -303,6 +303,7 @@ namespace PRIDALIN.App.Base
                     if (password != Passwd)
                     {
                         this.password = "";
+                        Reader.Close();
                         return false;
                     }
                     else
@@ -317,6 +318,7 @@ namespace PRIDALIN.App.Base
                         result = true;
                     }
                 }
+                else if (Reader != null) Reader.Close();
             }
 
             return result;

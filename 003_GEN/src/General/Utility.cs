@@ -95,7 +95,7 @@ namespace PRIDALIN.GEN.Library
 						break;
 					case "Int":
 					case "Int32":
-						wTemp = Convert.ToUInt16(ParameterValue);
+						wTemp = unchecked((UInt16)Convert.ToInt32(ParameterValue));
 						bDataArray[wCRCIndex] = Convert.ToByte((wTemp & 0xFF00) >> 8);
 						wCRCIndex++;
 						bDataArray[wCRCIndex] = Convert.ToByte(wTemp & 0x00FF);
@@ -142,7 +142,7 @@ namespace PRIDALIN.GEN.Library
 			String sRecord;
 			Byte bShiftIndex;
 
-			while (true)
+			while (wCRCIndex != 0)
 			{
 				sRecord = ":10"; //16 bytes
 				sTemp = "000" + Convert.ToString(wAddress, 16).ToUpper();

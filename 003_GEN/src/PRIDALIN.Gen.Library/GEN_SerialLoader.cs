@@ -274,6 +274,7 @@ namespace PRIDALIN.GEN_Library
             try {
                 btnClose.Enabled = false;
                 cboPorts.Enabled = false;
+                btnTransferFile.Enabled = false;
                 ProgressBar.Value = 0;
                 Cursor.Current = Cursors.WaitCursor;
                 StatusLabel.Text = "reading file ...";
@@ -493,14 +494,12 @@ namespace PRIDALIN.GEN_Library
                     while (strAddress != "") {
                         strLine = Strings.Left(strAddress, Strings.InStr(strAddress, Constants.vbCrLf, CompareMethod.Text) + 1);
                         strAddress = Strings.Right(strAddress, Strings.Len(strAddress) - (Strings.InStr(strAddress, Constants.vbCrLf, CompareMethod.Text) + 1));
-                        if (Strings.InStr(strLine, ":10", CompareMethod.Text) == 1) {
-                            if (Strings.Mid(strLine, 10, 32) == "FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF") {
-                                // skip entries of 16 bytes of 0xFF
-                                continue;
-                            } else if (Strings.InStr(strLine, ":20", CompareMethod.Text) == 1 && Strings.Mid(strLine, 10, 64) == "FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF") {
-                                // skip entries of 32 bytes of 0xFF
-                                continue;
-                            }
+                        if (Strings.InStr(strLine, ":10", CompareMethod.Text) == 1 && Strings.Mid(strLine, 10, 32) == "FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF") {
+                            // skip entries of 16 bytes of 0xFF
+                            continue;
+                        } else if (Strings.InStr(strLine, ":20", CompareMethod.Text) == 1 && Strings.Mid(strLine, 10, 64) == "FFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFFF") {
+                            // skip entries of 32 bytes of 0xFF
+                            continue;
                         }
                         while (Port.BytesToWrite != 0) { Application.DoEvents(); }
                         Port.Write(strLine);
@@ -521,6 +520,7 @@ namespace PRIDALIN.GEN_Library
                 StatusLabel.Text = "Ready";
                 btnClose.Enabled = true;
                 cboPorts.Enabled = true;
+                btnTransferFile.Enabled = true;
                 if (Success) { MessageBox.Show(GetString("MsgSuccess")); }
                 Cursor.Current = Cursors.Default;                
             }
@@ -531,6 +531,7 @@ namespace PRIDALIN.GEN_Library
                 StatusLabel.Text = "Ready";
                 btnClose.Enabled = true;
                 cboPorts.Enabled = true;
+                btnTransferFile.Enabled = true;
                 Cursor.Current = Cursors.Default;
             }
         }

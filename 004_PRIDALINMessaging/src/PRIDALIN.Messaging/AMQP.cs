@@ -41,7 +41,7 @@ namespace PRIDALIN.Messaging
 			Uri u = new Uri( uri );
 			Scheme = u.Scheme;
 			Host = u.Host;
-			Port = 0;
+			Port = (ushort)(u.Port < 0 ? 0 : u.Port);
 			VirtualHost = u.LocalPath.Substring(1);
 			Name = u.Query.Substring(1);
 			string[] usr = u.UserInfo.Split(new char[]{':'},2);
@@ -123,6 +123,7 @@ namespace PRIDALIN.Messaging
 				factory.Password = Password;
 				factory.VirtualHost = VirtualHost;
 				factory.HostName = Host;
+				if( Port != 0 ) factory.Port = Port;
 			        conn = factory.CreateConnection ();
 			        ch = conn.CreateModel ();
 
@@ -233,6 +234,7 @@ namespace PRIDALIN.Messaging
 			factory.Password = qUri.Password;
 			factory.VirtualHost = qUri.VirtualHost;
 			factory.HostName = qUri.Host;
+			if( qUri.Port != 0 ) factory.Port = qUri.Port;
 			return factory.CreateConnection ();
 		}
 
@@ -253,12 +255,15 @@ namespace PRIDALIN.Messaging
 			if( SQP == SQueue.eProtocol.ampq )
 			{
 				IConnection conn = CreateConnectionFromUri(qUri);
-				IModel ch = conn.CreateModel ();
-				ch.ExchangeDeclare(qUri.Name, "fanout", true, false, null);
-				ch.QueueDeclare (qUri.Name, true, false, false, null);
-				ch.QueueBind (qUri.Name, qUri.Name, "", null);
-			        ch.Close ();
-				conn.Close ();
+				try
+				{
+					IModel ch = conn.CreateModel ();
+					ch.ExchangeDeclare(qUri.Name, "fanout", true, false, null);
+					ch.QueueDeclare (qUri.Name, true, false, false, null);
+					ch.QueueBind (qUri.Name, qUri.Name, "", null);
+					ch.Close ();
+				}
+				finally { conn.Close (); }
 			}
 			else
 			{
@@ -266,7 +271,7 @@ namespace PRIDALIN.Messaging
 	                        if( qUri.IsLoopback )
 	                                qn = @".\private$\" + qUri.Name;
 	                        else
-	                                qn = @"FormatName:DIRECT=TCP:" + qUri.Host + @"\private$\" + qUri.Name;
+	                                qn = qUri.Host + @"\private$\" + qUri.Name; // Exists a Create neberou FormatName
 	
 	                        // nalezeni/inicializaci fronty
 	                        if(!System.Messaging.MessageQueue.Exists(qn))
@@ -294,13 +299,16 @@ namespace PRIDALIN.Messaging
 			if( sqptc == SQueue.eProtocol.ampq )
 			{
 				IConnection conn = CreateConnectionFromUri(qUri);
-				IModel ch = conn.CreateModel ();
-				ch.QueueUnbind (qUri.Name, qUri.Name, "", null);
-				ch.ExchangeDelete (qUri.Name,false);
-				uint res = ch.QueueDelete (qUri.Name, false, false);
-				ch.Close ();
-				conn.Close ();
-				return (int)res;
+				try
+				{
+					IModel ch = conn.CreateModel ();
+					ch.QueueUnbind (qUri.Name, qUri.Name, "", null);
+					ch.ExchangeDelete (qUri.Name,false);
+					uint res = ch.QueueDelete (qUri.Name, false, false);
+					ch.Close ();
+					return (int)res;
+				}
+				finally { conn.Close (); }
 			}
 			else
 			{
@@ -308,7 +316,7 @@ namespace PRIDALIN.Messaging
 	                        if(qUri.IsLoopback)
 	                                qn = @".\private$\" + qUri.Name;
 	                        else
-	                                qn = @"FormatName:DIRECT=TCP:" + qUri.Host + @"\private$\" + qUri.Name;
+	                                qn = qUri.Host + @"\private$\" + qUri.Name; // Delete nebere FormatName
 
 	                        // smazani fronty
 	                        System.Messaging.MessageQueue.Delete( qn );
@@ -320,12 +328,13 @@ namespace PRIDALIN.Messaging
 		public int GetMessagesCount()
 		{
 			int result = -1;
+			System.Net.Sockets.Socket socket = null;
                         try
                         {
                                 System.Text.RegularExpressions.Regex MaskRec = new System.Text.RegularExpressions.Regex(@"([a-zA-Z0-9._%+-]+)[\t ]+([0-9]+)");
 				if( Protocol == eProtocol.ampq )
 				{
-                                System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
+                                socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
                                 socket.Connect(Host,5600);
 
                                 System.Net.Sockets.NetworkStream ns = new System.Net.Sockets.NetworkStream(socket);
@@ -359,6 +368,7 @@ namespace PRIDALIN.Messaging
                         }
                         catch
                         {
+                                if( socket != null ) socket.Close();
                         }
 			return result;
 		}
@@ -367,10 +377,11 @@ namespace PRIDALIN.Messaging
 		public static sQueueInfo[] GetQueuesInfo( string host )
 		{
 			System.Collections.ArrayList list = new System.Collections.ArrayList();
+			System.Net.Sockets.Socket socket = null;
 			try
 			{
 				System.Text.RegularExpressions.Regex MaskRec = new System.Text.RegularExpressions.Regex(@"([a-zA-Z0-9._%+-]+)[\t ]+([0-9]+)[\t ]+([0-9]+)");
-				System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
+				socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 				socket.Connect(host,5600);
 
 				System.Net.Sockets.NetworkStream ns = new System.Net.Sockets.NetworkStream(socket);
@@ -406,6 +417,7 @@ namespace PRIDALIN.Messaging
 			}
 			catch
 			{
+				if( socket != null ) socket.Close();
 			}
 			return (sQueueInfo[])list.ToArray(typeof(sQueueInfo));
 		}
@@ -543,8 +555,10 @@ namespace PRIDALIN.Messaging
                         {
                         }
 
+                        // zprava, ktera neni pole bajtu, nebo chyba obsluhy nesmi ukoncit vlakno (a proces)
                         if( receive && MessageReceived != null )
-                                MessageReceived(this, Name, 0, false, "", "", ReadBinaryBody(message));
+                                try { MessageReceived(this, Name, 0, false, "", "", ReadBinaryBody(message)); }
+                                catch(Exception) { }
                     }
                 }
 
@@ -556,13 +570,14 @@ namespace PRIDALIN.Messaging
 			{
 				if( Protocol == eProtocol.ampq )
 				{
-					if( ch != null )
+					if( ch != null && ch.IsOpen )
 						ch.Close (1, "Closing the channel");
 					if( conn != null )
 						conn.Close (1, "Closing the connection");
 				}
 				else
 				{
+					ReceiveStop();
 					MSQueue.Close();
 				}
 			}

@@ -88,6 +88,8 @@ namespace PRIDALIN.Serialization
 				ISerialization isers = (ISerialization)value;
 				return register.ContainsKey(isers.SerializationTag);
 			}
+			if( value is string )
+				return CanProcess(typeof(string));
 
 			return false;
 		}
@@ -117,8 +119,10 @@ namespace PRIDALIN.Serialization
 			BinaryWriter bw = new BinaryWriter(ms);
 		    if( CanProcess(value) )
 			{
-				ISerialization isers = (ISerialization)value;
-				isers.Serialize(bw);
+				if( value is string )
+					((string)value).Serialize(bw);
+				else
+					((ISerialization)value).Serialize(bw);
 
 				result = new byte[ms.Length];
 				Array.Copy(ms.GetBuffer(),result,ms.Length);

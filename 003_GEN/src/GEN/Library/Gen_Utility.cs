@@ -93,7 +93,7 @@ namespace PRIDALIN.GEN.Library
                         break;
                     case "Int":
                     case "Int32":
-                        wTemp = Convert.ToUInt16(ParameterValue);
+                        wTemp = unchecked((UInt16)Convert.ToInt32(ParameterValue));
                         bDataArray[wCRCIndex] = Convert.ToByte((wTemp & 0xFF00) >> 8);
                         wCRCIndex++;
                         bDataArray[wCRCIndex] = Convert.ToByte(wTemp & 0x00FF);
@@ -139,7 +139,7 @@ namespace PRIDALIN.GEN.Library
             String sRecord;
             Byte bShiftIndex;
 
-            while (true)
+            while (wCRCIndex != 0)
             {
                 sRecord = ":10";
                 sRecord += Microsoft.VisualBasic.Strings.Right("000" + Microsoft.VisualBasic.Conversion.Hex(wAddress), 4);

@@ -820,6 +820,7 @@ namespace PRIDALIN.GEN_Library {
             txtDescription.Text = myNetworkAdapters[cboNetCon.SelectedIndex].Description;
             IPInterfaceProperties IpProp = myNetworkAdapters[cboNetCon.SelectedIndex].GetIPProperties();
             // Parse ip address of the nettwork adapter
+            txtIP.Text = "";
             if (IpProp.UnicastAddresses.Count > 0)
             {
                 IPAddress ip;
@@ -992,6 +993,7 @@ namespace PRIDALIN.GEN_Library {
             catch (Exception e)
             {
                 MessageBox.Show(GetString("InvalidSocketOperation"));
+                socket.Close();
                 return false;
             }
 
@@ -1065,6 +1067,7 @@ namespace PRIDALIN.GEN_Library {
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                socket.Close();
                 return false;
             }
 
@@ -1123,7 +1126,7 @@ namespace PRIDALIN.GEN_Library {
                         Application.DoEvents();
                         continue;
                     }
-                    break;
+                    continue;
                 }
                 if (ResponseMAC == "FLASHING OK")
                 {
@@ -2120,6 +2123,7 @@ namespace PRIDALIN.GEN_Library {
             if (IPAddress.TryParse(txtIP.Text, out IP) == false)
             {
                 MessageBox.Show(GetString("InvalidLocalIP"));
+                mySocket.Close();
                 return false;
             }
             try
@@ -2130,6 +2134,7 @@ namespace PRIDALIN.GEN_Library {
             catch
             {
                 MessageBox.Show(GetString("InvalidSocketOperation"));
+                mySocket.Close();
                 return false;
             }
             
@@ -2146,6 +2151,7 @@ namespace PRIDALIN.GEN_Library {
             if (IPAddress.TryParse(MergeConverterIP(), out IP) == false)
             {
                 MessageBox.Show(GetString("InvalidIP"));
+                mySocket.Close();
                 return false;
             }
             IPEndPoint TargetDevice = new IPEndPoint(IPAddress.Any, 0);
@@ -2172,6 +2178,7 @@ namespace PRIDALIN.GEN_Library {
             catch(Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                mySocket.Close();
                 return false;
             }
             
@@ -2287,7 +2294,7 @@ namespace PRIDALIN.GEN_Library {
                 }
                 else
                 {
-                    if (i > 6)
+                    if (i == 6)
                     {
                         cboBaudRate2.SelectedIndex = -1;
                         cboBaudRate2.ValueMember = "";

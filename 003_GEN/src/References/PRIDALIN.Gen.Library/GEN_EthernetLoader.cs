@@ -282,10 +282,9 @@ namespace PRIDALIN.GEN_Library
     {
         txtDescription.Text = myNetworkAdapters[cboNetCon.SelectedIndex].Description;
         IPInterfaceProperties AdapterProperites = myNetworkAdapters[cboNetCon.SelectedIndex].GetIPProperties();
-        if (AdapterProperites.UnicastAddresses.Count > 0)
-            txtIP.Text = Convert.ToString(AdapterProperites.UnicastAddresses[0].Address);
-        else
-            txtIP.Text = "";
+        txtIP.Text = "";
+        foreach (UnicastIPAddressInformation Unicast in AdapterProperites.UnicastAddresses)
+            if (Unicast.Address.AddressFamily == AddressFamily.InterNetwork) { txtIP.Text = Convert.ToString(Unicast.Address); break; }
         txtStatus.Text = Convert.ToString(myNetworkAdapters[cboNetCon.SelectedIndex].OperationalStatus);
     }
 
@@ -316,8 +315,9 @@ namespace PRIDALIN.GEN_Library
        }
     }
 
-    private void DownloadFile(String FileName)
+    private bool DownloadFile(String FileName)
     {
+        bool Success = false;
         String Response, Body;
         byte[] ByteHeader, ByteBody, ReceiveBuffer;
         Int32 BytesRead;
@@ -435,21 +435,24 @@ namespace PRIDALIN.GEN_Library
                     }
                     StatusLabel.Text = "ready";
                     MessageBox.Show(GetString("MsgSuccess"));
+                    Success = true;
                 }
             }
 
+            mySocket.Close();
             Cursor.Current = Cursors.Default;
         }
             catch (Exception E)
         {
-            if (mySocket != null && mySocket.Connected)
+            if (mySocket != null)
             {
-                mySocket.Shutdown(SocketShutdown.Both);
+                if (mySocket.Connected) mySocket.Shutdown(SocketShutdown.Both);
                 mySocket.Close();
             }
             Cursor.Current = Cursors.Default;
             StatusLabel.Text = E.Message;
         }
+        return Success;
    }
     private Int32 ExecuteARPCommand(String command, Int32 Timeout)
     {
@@ -461,11 +464,12 @@ namespace PRIDALIN.GEN_Library
         startInfo.RedirectStandardOutput=true;
         Process process = Process.Start(startInfo);
         StreamReader reader = process.StandardOutput;
+        System.Threading.Tasks.Task<String> ReadOutput = reader.ReadToEndAsync();
         if (Timeout==0) process.WaitForExit();
         else process.WaitForExit(Timeout);
         if (process.HasExited)
         {
-            String output = reader.ReadToEnd();
+            String output = ReadOutput.Result;
             ArpOutput=output;
         }
         else ArpOutput = "";
@@ -490,16 +494,6 @@ namespace PRIDALIN.GEN_Library
     {
         UInt16 CRC;
 
-        if (newIPParametersHandler!=null)
-        {
-            ConverterIP=txtTK400NewIP_MSB.Text + "." + txtTK400NewIP_2.Text + "." + txtTK400NewIP_3.Text + "." + txtTK400NewIP_LSB.Text;
-            ConverterDefaultGatewayIP=txtTK400NewDefaultGatewayIP_MSB.Text + "." +
-                                    txtTK400NewDefaultGatewayIP_2.Text + "." +
-                                    txtTK400NewDefaultGatewayIP_3.Text + "." +
-                                    txtTK400NewDefaultGatewayIP_LSB.Text;
-            ConverterPort=Convert.ToInt32(txtTK400NewPort.Text);
-            newIPParametersHandler();
-        }
         try
         {
             Utility.InitCRC();
@@ -521,8 +515,20 @@ namespace PRIDALIN.GEN_Library
             CRC = Convert.ToUInt16(((CRC & 0x00ff) << 8) + ((CRC & 0xff00) >> 8));
             Utility.SaveParameter("CRC", "CRC", CRC, false, true);
             Utility.SaveHexFile(HEX_Offset, Path.GetTempPath() + "NewIPParameters.HEX");
-            DownloadFile(Path.GetTempPath() + "NewIPParameters.HEX");
+            bool Success = DownloadFile(Path.GetTempPath() + "NewIPParameters.HEX");
             File.Delete(Path.GetTempPath() + "NewIPParameters.HEX");
+            // listeners get the new parameters only after a successful transfer
+            if (Success && newIPParametersHandler!=null)
+            {
+                ConverterIP=txtTK400NewIP_MSB.Text + "." + txtTK400NewIP_2.Text + "." + txtTK400NewIP_3.Text + "." + txtTK400NewIP_LSB.Text;
+                SubnetMask=txtTK400NewSubnetMask_MSB.Text + "." + txtTK400NewSubnetMask_2.Text + "." + txtTK400NewSubnetMask_3.Text + "." + txtTK400NewSubnetMask_LSB.Text;
+                ConverterDefaultGatewayIP=txtTK400NewDefaultGatewayIP_MSB.Text + "." +
+                                        txtTK400NewDefaultGatewayIP_2.Text + "." +
+                                        txtTK400NewDefaultGatewayIP_3.Text + "." +
+                                        txtTK400NewDefaultGatewayIP_LSB.Text;
+                ConverterPort=Convert.ToInt32(txtTK400NewPort.Text);
+                newIPParametersHandler();
+            }
         }
         catch (Exception E)
         {

@@ -181,6 +181,7 @@ namespace PRIDALIN.GEN.Library
 
             var frmAbout = new GEN_AboutForm(this.app);
             frmAbout.ShowDialog();
+            frmAbout.Dispose();
 
             if (OnHideAboutEvent != null)
                 OnHideAboutEvent();

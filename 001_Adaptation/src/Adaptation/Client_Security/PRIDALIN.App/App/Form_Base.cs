@@ -125,8 +125,8 @@ namespace PRIDALIN.App
                 // - Pozice nastavene
                 if (StartPosition == FormStartPosition.Manual)
                 {
-                    this.Left = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Left"));
-                    this.Top = Convert.ToInt32("0" + app.config.GetValue("global.FormsPosition_" + keyPosition + "_Top"));
+                    this.Left = Convert.ToInt32(app.config.GetValue("global.FormsPosition_" + keyPosition + "_Left") ?? "0");
+                    this.Top = Convert.ToInt32(app.config.GetValue("global.FormsPosition_" + keyPosition + "_Top") ?? "0");
                 }
 
                 // - Velikost pokud je dovolena
@@ -205,6 +205,7 @@ namespace PRIDALIN.App
             {
                 components.Dispose();
             }
+            if (disposing && app != null) app.localization.OnLocalizationEvent -= new Localization.AkceLocalization(mLocalization);
             base.Dispose(disposing);
         }
 
@@ -246,6 +247,7 @@ namespace PRIDALIN.App
 
                 ConnectSQL frm = new ConnectSQL(app);
                 frm.ShowDialog();
+                frm.Dispose();
 
                 // Zobrazeni intro logo
                 if (app.IsShowIntro) app.ShowIntro();
