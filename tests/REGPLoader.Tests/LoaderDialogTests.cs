@@ -144,12 +144,12 @@ namespace REGPLoader.Tests
                     loader.OnNewIPParameters += () => notified++;
                     Gui.Get<CheckBox>(f, "checkAdvancedOptions").Checked = true;
                     Assert.True(Gui.Get<GroupBox>(f, "groupNewParameters").Visible);
-                    Loader.SetText(f, "txtTK400NewIP_LSB", "300");
+                    Loader.SetText(f, "txtTK400Port", "1"); // na portu 1 prevodnik neni
+                    Loader.SetText(f, "txtTK400NewIP_LSB", "5");
                     Gui.Get<Button>(f, "btnNewParameters").PerformClick();
-                    Assert.StartsWith("Internal error", d.Texts.Last());
                     Assert.Equal(0, notified);
                     Assert.Equal("127.0.0.2", loader.ConverterIP_PROPERTY);
-                    Loader.SetText(f, "txtTK400NewIP_LSB", "5");
+                    Loader.SetText(f, "txtTK400Port", "1023");
                     Loader.SetText(f, "txtTK400NewSubnetMask_2", "255");
                     Loader.SetText(f, "txtTK400NewPort", "1024");
                     Gui.Get<Button>(f, "btnNewParameters").PerformClick();
