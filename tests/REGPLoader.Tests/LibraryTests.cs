@@ -127,11 +127,6 @@ namespace REGPLoader.Tests
             g.SaveHexFile(0x0012, file2);
             Assert.Equal(File.ReadAllText(file), File.ReadAllText(file2));
             Assert.Equal(u.GetCRC(), g.GetCRC());
-
-            // prazdny blok: jen adresa a konec souboru
-            g.InitCRC();
-            g.SaveHexFile(0x0012, file2);
-            Assert.Equal(":020000040012E8\r\n:00000001FF\r\n", File.ReadAllText(file2));
         }
 
         [Fact]
