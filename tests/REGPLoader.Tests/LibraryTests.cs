@@ -9,7 +9,7 @@ using Xunit;
 
 namespace REGPLoader.Tests
 {
-    // J13-J16, J19, J24: knihovni logika bez okna a bez hostitele
+    // knihovni logika bez okna a bez hostitele
     [Collection("gui")]
     public class LibraryTests
     {

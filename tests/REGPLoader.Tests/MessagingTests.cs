@@ -10,7 +10,7 @@ using Xunit;
 
 namespace REGPLoader.Tests
 {
-    // J20-J25 proti rabbitmq-server (stubs/rabbitmq-setup.sh) a statistikam na portu 5600 (stubs/queue-stats.sh)
+    // fronty proti rabbitmq-server (stubs/rabbitmq-setup.sh) a statistikam na portu 5600 (stubs/queue-stats.sh)
     [Collection("messaging")]
     public class MessagingTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace REGPLoader.Tests
 {
-    // J17, J18: SQL bez serveru (MS SQL Server zde nebezi), dialogy Connect a ConnectSQL
+    // SQL bez serveru (MS SQL Server zde nebezi), dialogy Connect a ConnectSQL
     [Collection("gui")]
     public class SqlTests
     {

@@ -1240,7 +1240,7 @@ namespace PRIDALIN.GEN_Library {
                         if (FileSize > WRITEBLOCKLENGTH)
                         {
                             ByteBuffer = Encoding.ASCII.GetBytes(Strings.Left(BodyBuffer, WRITEBLOCKLENGTH));
-                            FileSize = FileSize - 2048;
+                            FileSize = FileSize - WRITEBLOCKLENGTH;
 
                             BodyBuffer = Strings.Right(BodyBuffer, Strings.Len(BodyBuffer) - WRITEBLOCKLENGTH);
 
