@@ -76,7 +76,7 @@ namespace PRIDALIN.App
             for (int i = 0; i < bit_numbers.Length; i++)
             {
                 if (bit_numbers[i] >= 0 && bit_numbers[i] < 64)
-                    this.ef |= (((long)1) << (int)(bit_numbers[i]));
+                    this.ef |= 1L << bit_numbers[i];
             }
         }
 
@@ -87,7 +87,7 @@ namespace PRIDALIN.App
         public virtual void SetFlag(byte bit_number)
         {
             if (bit_number >= 0 && bit_number < 64)
-                this.cw |= (((long)1) << (int)(bit_number));
+                this.cw |= 1L << bit_number;
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace PRIDALIN.App
         public virtual void ClearFlag(byte bit_number)
         {
             if (bit_number >= 0 && bit_number < 64)
-                this.cw &= ~(((long)1) << (int)(bit_number));
+                this.cw &= ~(1L << bit_number);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace PRIDALIN.App
             for (int i = 0; i < bit_numbers.Length; i++)
             {
                 if (bit_numbers[i] >= 0 && bit_numbers[i] < 64)
-                    this.cw |= (((long)1) << (int)(bit_numbers[i]));
+                    this.cw |= 1L << bit_numbers[i];
             }
         }
 
@@ -126,7 +126,7 @@ namespace PRIDALIN.App
             for (int i = 0; i < bit_numbers.Length; i++)
             {
                 if (bit_numbers[i] >= 0 && bit_numbers[i] < 64)
-                    this.cw &= ~(((long)1) << (int)bit_numbers[i]);
+                    this.cw &= ~(1L << bit_numbers[i]);
             }
         }
         /// <summary>

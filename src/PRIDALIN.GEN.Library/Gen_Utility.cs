@@ -56,9 +56,8 @@ namespace PRIDALIN.GEN.Library
                 String sTemp;
 
                 Byte[] bArrayTemp;
-                Byte bArrayIndex;
 
-                switch (Convert.ToString(ParameterValue.GetType().Name))
+                switch (ParameterValue.GetType().Name)
                 {
                     case "Boolean":
                         if (Convert.ToBoolean(ParameterValue) == true)
@@ -75,8 +74,7 @@ namespace PRIDALIN.GEN.Library
                         bArrayTemp = (Byte[])ParameterValue;
                         foreach (Byte arrayEntry in bArrayTemp)
                         {
-                            bArrayIndex = arrayEntry;
-                            bDataArray[wCRCIndex] = bArrayIndex;
+                            bDataArray[wCRCIndex] = arrayEntry;
                             wCRCIndex++;
                         }
                         break;
@@ -209,13 +207,10 @@ namespace PRIDALIN.GEN.Library
 
         public Boolean ReadBooleanParameter(String SectionName, String ParameterName, Boolean DefaultValue)
         {
-            Boolean bRetVal;
-
             String sTemp = app.config.GetValue(SectionName + "." + ParameterName);
             if (sTemp != null)
             {
-                bRetVal = Convert.ToBoolean(sTemp);
-                return bRetVal;
+                return Convert.ToBoolean(sTemp);
             }
             else
             {
@@ -225,13 +220,10 @@ namespace PRIDALIN.GEN.Library
 
         public String ReadStringParameter(String SectionName, String ParameterName, String DefaultValue)
         {
-            String sRetVal;
-
             String sTemp = app.config.GetValue(SectionName + "." + ParameterName);
             if (sTemp != null)
             {
-                sRetVal = sTemp;
-                return sRetVal;
+                return sTemp;
             }
             else
             {
@@ -241,13 +233,10 @@ namespace PRIDALIN.GEN.Library
 
         public Byte ReadByteParameter(String SectionName, String ParameterName, Byte DefaultValue)
         {
-            Byte bRetVal;
-
             String sTemp = app.config.GetValue(SectionName + "." + ParameterName);
             if (sTemp != null)
             {
-                bRetVal = Convert.ToByte(sTemp);
-                return bRetVal;
+                return Convert.ToByte(sTemp);
             }
             else
             {
@@ -257,13 +246,10 @@ namespace PRIDALIN.GEN.Library
 
         public UInt16 ReadWordParameter(String SectionName, String ParameterName, UInt16 DefaultValue)
         {
-            UInt16 wTemp;
-
             String sTemp = app.config.GetValue(SectionName + "." + ParameterName);
             if (sTemp != null)
             {
-                wTemp = Convert.ToUInt16(sTemp);
-                return wTemp;
+                return Convert.ToUInt16(sTemp);
             }
             else
             {
@@ -273,13 +259,10 @@ namespace PRIDALIN.GEN.Library
 
         public UInt32 ReadLongParameter(String SectionName, String ParameterName, UInt32 DefaultValue)
         {
-            UInt32 dwTemp;
-
             String sTemp = app.config.GetValue(SectionName + "." + ParameterName);
             if (sTemp != null)
             {
-                dwTemp = Convert.ToUInt32(sTemp);
-                return dwTemp;
+                return Convert.ToUInt32(sTemp);
             }
             else
             {

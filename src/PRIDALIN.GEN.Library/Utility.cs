@@ -58,9 +58,8 @@ namespace PRIDALIN.GEN.Library
 				String sTemp;
 
 				Byte[] bArrayTemp;
-				Byte bArrayIndex;
 
-				switch (Convert.ToString(ParameterValue.GetType().Name))
+				switch (ParameterValue.GetType().Name)
 				{
 					case "Boolean":
 						if (Convert.ToBoolean(ParameterValue) == true)
@@ -77,8 +76,7 @@ namespace PRIDALIN.GEN.Library
 						bArrayTemp = (Byte[])ParameterValue;
 						foreach (Byte arrayEntry in bArrayTemp)
 						{
-							bArrayIndex = arrayEntry;
-							bDataArray[wCRCIndex] = bArrayIndex;
+							bDataArray[wCRCIndex] = arrayEntry;
 							wCRCIndex++;
 						}
 						break;
