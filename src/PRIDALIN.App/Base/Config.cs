@@ -237,9 +237,9 @@ namespace PRIDALIN.App.Base
         {
             try
             {
-                XmlDocument fic = new XmlDocument();
-                fic.AppendChild(fic.CreateElement(rootElement));
-                fic.Save(GetPathFilename(fileName));
+                XmlDocument emptyXml = new XmlDocument();
+                emptyXml.AppendChild(emptyXml.CreateElement(rootElement));
+                emptyXml.Save(GetPathFilename(fileName));
             }
             catch (Exception e)
             {
